@@ -323,24 +323,24 @@ namespace renteBex.Actions.AutoPrint
 
             printer.SettingsUsage.SetUsage(PbPrinterSettingsUsage.SettingUsage.UseRuntime, PbPrinterSettingsUsage.SettingType.OrientationLength);
 
-            // Rotation values are compared lower-cased against both English and German labels, so
-            // settings saved from either UI language are accepted. An unknown value leaves the
-            // printer's rotation untouched, although OrientationLength is still marked as a
-            // runtime setting.
+            // Rotation values are compared lower-cased against the English and German labels and the
+            // settings panel's Chinese ones, so settings saved from any UI language are accepted. An
+            // unknown value leaves the printer's rotation untouched, although OrientationLength is
+            // still marked as a runtime setting.
             string rotation = otherSettings.Rotation.ToLower();
-            if (rotation == "left" || rotation == "Links".ToLower())
+            if (rotation == "left" || rotation == "Links".ToLower() || rotation == "逆时针旋转90度")
             {
                 printer.PbSettings.Rotation = PageRotation.Left;
             }
-            else if (rotation == "right" || rotation == "Rechts".ToLower())
+            else if (rotation == "right" || rotation == "Rechts".ToLower() || rotation == "顺时针旋转90度")
             {
                 printer.PbSettings.Rotation = PageRotation.Right;
             }
-            else if (rotation == "rotate 180" || rotation == "rotate180" || rotation == "Drehen 180".ToLower())
+            else if (rotation == "rotate 180" || rotation == "rotate180" || rotation == "Drehen 180".ToLower() || rotation == "旋转180度")
             {
                 printer.PbSettings.Rotation = PageRotation.Rotate180;
             }
-            else if (rotation == "none" || rotation == "Keine".ToLower())
+            else if (rotation == "none" || rotation == "Keine".ToLower() || rotation == "不旋转")
             {
                 printer.PbSettings.Rotation = PageRotation.None;
             }
@@ -352,15 +352,15 @@ namespace renteBex.Actions.AutoPrint
             printer.SettingsUsage.SetUsage(PbPrinterSettingsUsage.SettingUsage.UseRuntime,
                                            PbPrinterSettingsUsage.SettingType.ResizeOptions);
 
-            // Same bilingual matching as rotation. The "rotate and fit" branch also accepts
-            // "rotateandfit"; an unrecognised value leaves the resize option at the printer's
-            // default.
+            // Same matching of English, German and panel labels as rotation. The "rotate and fit"
+            // branch also accepts "rotateandfit"; an unrecognised value leaves the resize option at
+            // the printer's default.
             string rez = otherSettings.ResizeOptions.ToLower();
-            if (rez == "scale" || rez == "Skalierung".ToLower())
+            if (rez == "scale" || rez == "Skalierung".ToLower() || rez == "缩放比例")
             {
                 printer.PbSettings.ResizeOption = PbPrinterSettings.Resize.Scale;
             }
-            else if (rez == "fit" || rez == "Anpassen".ToLower())
+            else if (rez == "fit" || rez == "Anpassen".ToLower() || rez == "调整为合适大小")
             {
                 printer.PbSettings.ResizeOption = PbPrinterSettings.Resize.Fit;
             }
@@ -368,7 +368,7 @@ namespace renteBex.Actions.AutoPrint
             {
                 printer.PbSettings.ResizeOption = PbPrinterSettings.Resize.None;
             }
-            else if (rez == "thumbnails" || rez == "Miniaturen".ToLower())
+            else if (rez == "thumbnails" || rez == "Miniaturen".ToLower() || rez == "生成小图")
             {
                 printer.PbSettings.ResizeOption = PbPrinterSettings.Resize.Thumbnails;
 
@@ -394,19 +394,19 @@ namespace renteBex.Actions.AutoPrint
             // stored values must already be lower case.
             if (printer.PbSettings.ResizeOption == PbPrinterSettings.Resize.Scale)
             {
-                if (otherSettings.HorzAlign == "left" || otherSettings.HorzAlign == "Links".ToLower())
+                if (otherSettings.HorzAlign == "left" || otherSettings.HorzAlign == "Links".ToLower() || otherSettings.HorzAlign == "左侧")
                 {
                     printer.SettingsUsage.SetUsage(PbPrinterSettingsUsage.SettingUsage.UseRuntime,
                                                    PbPrinterSettingsUsage.SettingType.HorzAlign);
                     printer.PbSettings.HorzAlign = PbPrinterSettings.Alignment.Left;
                 }
-                else if (otherSettings.HorzAlign == "center" || otherSettings.HorzAlign == "Mitte".ToLower())
+                else if (otherSettings.HorzAlign == "center" || otherSettings.HorzAlign == "Mitte".ToLower() || otherSettings.HorzAlign == "居中")
                 {
                     printer.SettingsUsage.SetUsage(PbPrinterSettingsUsage.SettingUsage.UseRuntime,
                                                    PbPrinterSettingsUsage.SettingType.HorzAlign);
                     printer.PbSettings.HorzAlign = PbPrinterSettings.Alignment.Center;
                 }
-                else if (otherSettings.HorzAlign == "right" || otherSettings.HorzAlign == "Rechts".ToLower())
+                else if (otherSettings.HorzAlign == "right" || otherSettings.HorzAlign == "Rechts".ToLower() || otherSettings.HorzAlign == "右侧")
                 {
                     printer.SettingsUsage.SetUsage(PbPrinterSettingsUsage.SettingUsage.UseRuntime,
                                                    PbPrinterSettingsUsage.SettingType.HorzAlign);
@@ -415,19 +415,19 @@ namespace renteBex.Actions.AutoPrint
 
                 // Vertical alignment reuses the horizontal setting type and maps top/bottom onto
                 // Alignment.Left/Right, which this enum uses for both axes.
-                if (otherSettings.VertAlign == "top" || otherSettings.VertAlign == "Oben".ToLower())
+                if (otherSettings.VertAlign == "top" || otherSettings.VertAlign == "Oben".ToLower() || otherSettings.VertAlign == "顶部")
                 {
                     printer.SettingsUsage.SetUsage(PbPrinterSettingsUsage.SettingUsage.UseRuntime,
                                                    PbPrinterSettingsUsage.SettingType.HorzAlign);
                     printer.PbSettings.VertAlign = PbPrinterSettings.Alignment.Left;
                 }
-                else if (otherSettings.VertAlign == "center" || otherSettings.VertAlign == "Mitte".ToLower())
+                else if (otherSettings.VertAlign == "center" || otherSettings.VertAlign == "Mitte".ToLower() || otherSettings.VertAlign == "居中")
                 {
                     printer.SettingsUsage.SetUsage(PbPrinterSettingsUsage.SettingUsage.UseRuntime,
                                                    PbPrinterSettingsUsage.SettingType.HorzAlign);
                     printer.PbSettings.VertAlign = PbPrinterSettings.Alignment.Center;
                 }
-                else if (otherSettings.VertAlign == "bottom" || otherSettings.VertAlign == "Unten".ToLower())
+                else if (otherSettings.VertAlign == "bottom" || otherSettings.VertAlign == "Unten".ToLower() || otherSettings.VertAlign == "底部")
                 {
                     printer.SettingsUsage.SetUsage(PbPrinterSettingsUsage.SettingUsage.UseRuntime,
                                                    PbPrinterSettingsUsage.SettingType.HorzAlign);

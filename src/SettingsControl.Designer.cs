@@ -958,7 +958,7 @@ namespace renteBex.Actions.AutoPrint
                 int i = cmbPaperSize.Items.Add(new MyPaperSize(paperSize));
                 if (paperSize.RawKind == customInd) ind = i;
             }
-            cmbPaperSize.Items.Add(new MyPaperSize("Custom", 210, 297));
+            cmbPaperSize.Items.Add(new MyPaperSize("Custom", 827, 1170)); // A4, 210 x 297 mm, in hundredths of an inch
 
             cmbPaperSize.SelectedIndex = ind;
             cmbPaperSize_SelectedIndexChanged(null, null);
@@ -1123,13 +1123,13 @@ namespace renteBex.Actions.AutoPrint
                 if (a.pageSize.Enabled)
                 {
                     this.FindCmbIndex(a.pageSize.Format, cmbPaperSize, true, false);
-                    if (a.pageSize.IsCustom)
-                    {
-                        updPaperWidth.Value = (decimal)a.pageSize.Width;
-                        updPaperHeight.Value = (decimal)a.pageSize.Height;
-                    }
                 }
                 this.cmbPaperSize_SelectedIndexChanged(null, null);
+                if (a.pageSize.Enabled && a.pageSize.IsCustom)
+                {
+                    updPaperWidth.Value = (decimal)a.pageSize.Width;
+                    updPaperHeight.Value = (decimal)a.pageSize.Height;
+                }
 
                 chkMargins.Checked = a.margins.Enabled;
                 updLeft.Value = (decimal)a.margins.Left;

@@ -165,6 +165,45 @@ namespace AutoPrint.Tests
         }
 
         [Fact]
+        public void CustomPaperSizeEntryIsA4()
+        {
+            AutoPrintAction action = new AutoPrintAction();
+            ComboBox paperSize = Find<ComboBox>(action, "cmbPaperSize");
+            paperSize.SelectedIndex = paperSize.Items.Count - 1;
+
+            Assert.Equal("Custom", paperSize.Text);
+            Assert.Equal(210m, Find<NumericUpDown>(action, "updPaperWidth").Value);
+            Assert.Equal(297m, Find<NumericUpDown>(action, "updPaperHeight").Value);
+        }
+
+        [Fact]
+        public void CustomPaperSizeFromTheDefinitionIsKept()
+        {
+            AutoPrintAction action = Load(Definition(Printer("Office", false),
+                "<pagesize><format>Custom</format><width>100</width><height>150</height></pagesize>"));
+
+            XmlElement pageSize = Parse(Write(action))["printer"]["settings"]["pagesize"];
+            Assert.Equal("100", pageSize["width"].InnerText);
+            Assert.Equal("150", pageSize["height"].InnerText);
+        }
+
+        [Fact]
+        public void RotationResizeAndAlignmentChosenInThePanelArePrinted()
+        {
+            AutoPrintAction action = new AutoPrintAction();
+            Find<ComboBox>(action, "cmbRotation").SelectedIndex = 1;
+            Find<ComboBox>(action, "cmbResizeType").SelectedIndex = 2;
+            Find<ComboBox>(action, "cmbHorzAlign").SelectedIndex = 2;
+            Find<ComboBox>(action, "cmbVertAlign").SelectedIndex = 0;
+
+            string ticket = Print(Write(action));
+
+            Assert.Contains("OrientationLength: Right\n", ticket);
+            Assert.Contains("ResizeOptions: Scale 100\n", ticket);
+            Assert.Contains("HorzAlign: Right Left\n", ticket);
+        }
+
+        [Fact]
         public void PropertiesAreSetAndReadByName()
         {
             AutoPrintAction action = new AutoPrintAction();
