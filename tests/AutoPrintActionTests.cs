@@ -20,6 +20,8 @@ namespace AutoPrint.Tests
             "<reverseorder>true</reverseorder><scalefactor>150</scalefactor><copies>2</copies>" +
             "<borderless>false</borderless><rotation>顺时针旋转90度</rotation><thumbwidth>40</thumbwidth><thumbheight>60</thumbheight>";
 
+        const string CustomPageSize = "<pagesize><format>Custom</format><width>100</width><height>150</height></pagesize>";
+
         const string Margins = "<margins><left>5</left><top>6</top><right>7</right><bottom>8</bottom><enabled>true</enabled></margins>";
 
         static string Definition(string printer, string settings, string disabledOptions = "<disabled-options />")
@@ -114,8 +116,7 @@ namespace AutoPrint.Tests
         public void BatchRunPrintsWithTheDefinitionsSettings()
         {
             string ticket = Print(Definition(Printer("Office", false),
-                "<pagesize><format>Custom</format><width>100</width><height>150</height><enabled>true</enabled></pagesize>" +
-                "<resolution><predefined>custom</predefined><dpix>300</dpix><dpiy>600</dpiy></resolution>" + Margins + OtherSettings));
+                CustomPageSize + "<resolution><predefined>custom</predefined><dpix>300</dpix><dpiy>600</dpiy></resolution>" + Margins + OtherSettings));
 
             Assert.StartsWith("Printer: Office\n", ticket);
             Assert.Contains("PaperSize: custom 393 x 590\n", ticket);
@@ -137,8 +138,7 @@ namespace AutoPrint.Tests
         public void DevModeLeavesPaperMarginsDuplexAndCollateToThePrinter()
         {
             string devMode = Convert.ToBase64String(Encoding.UTF8.GetBytes("Copies=2\nDuplex=Vertical\n"));
-            string ticket = Print(Definition(Printer("Office", false, devMode),
-                "<pagesize><format>Custom</format><width>100</width><height>150</height></pagesize>" + Margins + OtherSettings));
+            string ticket = Print(Definition(Printer("Office", false, devMode), CustomPageSize + Margins + OtherSettings));
 
             Assert.Contains("DevMode: True Copies=2 Duplex=Vertical\n", ticket);
             Assert.DoesNotContain("PaperSize:", ticket);
@@ -179,8 +179,7 @@ namespace AutoPrint.Tests
         [Fact]
         public void CustomPaperSizeFromTheDefinitionIsKept()
         {
-            AutoPrintAction action = Load(Definition(Printer("Office", false),
-                "<pagesize><format>Custom</format><width>100</width><height>150</height></pagesize>"));
+            AutoPrintAction action = Load(Definition(Printer("Office", false), CustomPageSize));
 
             XmlElement pageSize = Parse(Write(action))["printer"]["settings"]["pagesize"];
             Assert.Equal("100", pageSize["width"].InnerText);
