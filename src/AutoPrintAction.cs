@@ -562,7 +562,6 @@ namespace renteBex.Actions.AutoPrint
             {
                 this.margins = new Margins();
                 this.margins.ReadFromXml(settings["margins"]);
-                this.margins.Enabled = true;
             }
             else
             {
@@ -647,9 +646,9 @@ namespace renteBex.Actions.AutoPrint
                     pageSize.WriteToXml(writer, true);
                 }
 
-                // Margins are always written, with their own enabled flag, while page size and
-                // resolution are written only when enabled; on reading, the mere presence of an
-                // element enables it.
+                // Margins are always written, with their own enabled flag, which is kept on reading;
+                // page size and resolution are written only when enabled, and on reading the mere
+                // presence of their element enables them.
                 margins.WriteToXml(writer, true);
 
                 if (resolution.Enabled)

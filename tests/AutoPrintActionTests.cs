@@ -98,6 +98,11 @@ namespace AutoPrint.Tests
                 "<disabled-options><option>copies</option><option>margins</option></disabled-options>");
 
             Assert.Equal(Parse(definition).OuterXml, Parse(Write(Load(definition))).OuterXml);
+
+            // Margins switched off in the panel stay off when the saved definition is run.
+            AutoPrintAction action = Load(definition);
+            Find<CheckBox>(action, "chkMargins").Checked = false;
+            Assert.Contains("Margins: False ", Print(Write(action)));
         }
 
         [Fact]
