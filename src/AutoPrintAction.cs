@@ -142,12 +142,11 @@ namespace renteBex.Actions.AutoPrint
                     Log.Information("Before print document");
                     PrintDocument(filePath, context);
 
-                    var message = new renteBexLogEntry()
+                    Log.Information(new renteBexLogEntry()
                     {
                         FilePath = filePath,
                         Format = "After print document"
-                    };
-                    Log.Information(message);
+                    });
                 }
                 else
                 {
@@ -155,23 +154,21 @@ namespace renteBex.Actions.AutoPrint
                     Log.Information("Before print document");
                     PrintDocument(filePath, context);
 
-                    var message = new renteBexLogEntry()
+                    Log.Information(new renteBexLogEntry()
                     {
                         FilePath = filePath,
                         Format = "After print document"
-                    };
-                    Log.Information(message);
+                    });
                 }
             }
             catch (Exception e)
             {
-                var message = new renteBexLogEntry()
+                Log.Error(new renteBexLogEntry()
                 {
                     FilePath = filePath,
                     Exception = e,
                     Format = "RunAutoPrint: Error printing document"
-                };
-                Log.Error(message);
+                });
 
                 // Rethrowing with "throw e" resets the stack trace to this method; the original
                 // trace is only kept in the logged entry.
@@ -194,10 +191,8 @@ namespace renteBex.Actions.AutoPrint
         private void PrintDocument(string filePath, ActionContext context)
         {
             string printerName = this.PrinterName;
-            string printerSettingsInfo = "PrinterName: {0}";
-            Log.Information(printerSettingsInfo, printerName);
-            string printerSettingsInfo1 = "UseDefPrinter: {0}";
-            Log.Information(printerSettingsInfo1, this.UseDefaultPrinter);
+            Log.Information("PrinterName: {0}", printerName);
+            Log.Information("UseDefPrinter: {0}", this.UseDefaultPrinter);
 
             // The saved DEVMODE blob is applied only for an explicitly chosen printer; with the
             // default printer it is ignored, since the blob belongs to the printer it was captured
@@ -208,13 +203,11 @@ namespace renteBex.Actions.AutoPrint
             if (this.UseDefaultPrinter)
             {
                 printerName = GetDefaultPrinter();
-                string printerSettingsInfo2 = "DefaultPrinterName: {0}";
-                Log.Information(printerSettingsInfo2, printerName);
+                Log.Information("DefaultPrinterName: {0}", printerName);
             }
 
             PbPrinter printer = new PbPrinter(printerName);
-            string printerSettingsInfo3 = "UseDevMode: {0}";
-            Log.Information(printerSettingsInfo3, useDevMode);
+            Log.Information("UseDevMode: {0}", useDevMode);
 
             printer.SettingsUsage.SetUsage(PbPrinterSettingsUsage.SettingUsage.UseBasicMask);
 
@@ -751,8 +744,7 @@ namespace renteBex.Actions.AutoPrint
                 int width = (int)(Utils.Mm2Inch((double)Width) * 100);
                 int height = (int)(Utils.Mm2Inch((double)Height) * 100);
 
-                System.Drawing.Printing.PaperSize myPaperSize = new System.Drawing.Printing.PaperSize("custom", width, height);
-                return myPaperSize;
+                return new System.Drawing.Printing.PaperSize("custom", width, height);
             }
 
             foreach (System.Drawing.Printing.PaperSize testPaperSize in printer.PaperSizes)
