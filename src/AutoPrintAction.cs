@@ -612,7 +612,7 @@ namespace renteBex.Actions.AutoPrint
 
             using (ElementRW rw = new ElementRW(writer, writeElement ? "action" : ""))
             {
-                rw.WriteString("type", ((IAction)this).Name.ToLower());
+                rw.WriteString("type", Name.ToLower());
                 rw.WriteBool("enabled", Enabled);
                 rw.WriteString("displayname", DisplayName);
 

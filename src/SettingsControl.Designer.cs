@@ -982,8 +982,8 @@ namespace renteBex.Actions.AutoPrint
             MyPaperSize ps = cmbPaperSize.SelectedItem as MyPaperSize;
             if (ps != null)
             {
-                updPaperWidth.Value = (decimal)ps.Width;
-                updPaperHeight.Value = (decimal)ps.Height;
+                updPaperWidth.Value = ps.Width;
+                updPaperHeight.Value = ps.Height;
 
                 if (ps.PaperSize.Kind == PaperKind.Custom)
                 {
