@@ -951,12 +951,12 @@ namespace renteBex.Actions.AutoPrint
             PrinterSettings prnSettings = new PrinterSettings();
             prnSettings.PrinterName = cmbPrinters.Text;
             int ind = 0;
-            int customInd = prnSettings.DefaultPageSettings.PaperSize.RawKind;
+            int defaultRawKind = prnSettings.DefaultPageSettings.PaperSize.RawKind;
             foreach (PaperSize paperSize in prnSettings.PaperSizes)
             {
                 if (paperSize.Kind == PaperKind.Custom) continue;
                 int i = cmbPaperSize.Items.Add(new MyPaperSize(paperSize));
-                if (paperSize.RawKind == customInd) ind = i;
+                if (paperSize.RawKind == defaultRawKind) ind = i;
             }
             cmbPaperSize.Items.Add(new MyPaperSize("Custom", 827, 1170)); // A4, 210 x 297 mm, in hundredths of an inch
 
